@@ -97,7 +97,7 @@ public class LeaderBoardManager : BaseManager
 			animators[i].SetTrigger("Stop");
 		}
 
-		bool hasWifi = Application.internetReachability == NetworkReachability.NotReachable;
+		bool hasWifi = Application.internetReachability != NetworkReachability.NotReachable;
 
 		Analytics.CustomEvent ("Leaderboard requested", new Dictionary<string, object>
 		{
@@ -144,7 +144,7 @@ public class LeaderBoardManager : BaseManager
 					for (int i = 0; i < dataX.Length; i++) {
 						// Place is 1-based: place 3 highlights row index 2. The return stops at
 						// the first match and skips the rendered event.
-						if (dataX [i].Place <= maxL + 1) {
+						if (dataX [i].Place <= maxL) {
 							int temp = dataX [i].Place - 1;
 							if (temp < 0) {
 								temp = 0;

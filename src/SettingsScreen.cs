@@ -78,9 +78,9 @@ public class SettingsScreen : BaseManager
 		renderSlider.onValueChanged.AddListener((float input) => 
 			{ 
 				// Slider value v gives a scale of (50 + v*10)/100; v=3 gives 80 and a scale of
-				// 0.8, and the label then reads "110%".
+				// 0.8, and the label then reads "80%".
 				int renderScale = (int)(50 + renderSlider.value*10);
-				renderSliderValue.text = renderScale + 30 + "%";
+				renderSliderValue.text = renderScale + "%";
 				SettingsManager.instance.RenderScale(renderScale/100f); 
 				newScale = renderScale/100f;
 			});

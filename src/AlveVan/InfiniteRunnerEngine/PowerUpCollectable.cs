@@ -1,0 +1,9 @@
+namespace AlveVan.InfiniteRunnerEngine
+{
+	/// <summary>
+	/// Marks a collectable as a power-up.
+	/// </summary>
+	public interface PowerUpCollectable
+	{
+	}
+}

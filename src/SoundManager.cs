@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+	public static SoundManager instance;
+
+	public AudioSource music;
+	public AudioSource effects;
+	public AudioClip pickup, shieldHit, characterDestroy;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	public void Music(bool on)
+	{
+		music.mute = !on;
+	}
+
+	public void Sound(bool on)
+	{
+		effects.mute = !on;
+	}
+
+	public void PlayPickup()
+	{
+		Play(pickup);
+	}
+
+	public void PlayShieldHit()
+	{
+		Play(shieldHit);
+	}
+
+	public void PlayCharacterDestroy()
+	{
+		Play(characterDestroy);
+	}
+
+	/// <summary>
+	/// The bare instance PlayableCharacter makes without a SoundManager object has no sources and
+	/// plays nothing.
+	/// </summary>
+	void Play(AudioClip clip)
+	{
+		if (effects != null)
+		{
+			effects.PlayOneShot(clip);
+		}
+	}
+}
