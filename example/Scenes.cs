@@ -304,7 +304,9 @@ public static class Scenes
 		unityChan.gameObject.AddComponent<Animator>();
 		Add<UnityChan.SpringCollider>("SpringCollider", unityChan.transform);
 		Add<Follow>("Camera").target = unityChan.transform;
-		Add<AudioSource>("Audio", Add<AudioChecker>("AudioChecker").transform);
-		Add<AudioSource>("Audio", Add<SoundCheck>("SoundCheck").transform);
+		// AudioChecker mutes the sounds at the start, SoundCheck follows the setting's later changes.
+		var sounds = Add<AudioChecker>("Sounds");
+		sounds.gameObject.AddComponent<SoundCheck>();
+		Add<AudioSource>("Audio", sounds.transform);
 	}
 }
