@@ -67,6 +67,7 @@ public class RunTests
 		long points = GameManager.Instance.Points;
 		Play.Wait(1);
 		Assert.True(Play.Find("HUD/PauseScreen").activeSelf);
+		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(points, GameManager.Instance.Points);
 		Play.Click("HUD/PauseScreen/ResumeButton");
 		Assert.False(Play.Find("HUD/PauseScreen").activeSelf);
