@@ -44,10 +44,8 @@ namespace UnityEngine
         public void Play(int stateNameHash) => state = stateNameHash.ToString();
         public void SetBool(string name, bool value) => values[name] = value ? 1 : 0;
         public void SetFloat(string name, float value) => values[name] = value;
-        public void SetInteger(string name, int value) => values[name] = value;
         public bool GetBool(string name) => GetFloat(name) != 0;
         public float GetFloat(string name) => values.TryGetValue(name, out var v) ? v : 0;
-        public int GetInteger(string name) => (int)GetFloat(name);
     }
 
     public class Collider2D : Behaviour

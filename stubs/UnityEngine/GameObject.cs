@@ -61,7 +61,6 @@ namespace UnityEngine
             (includeInactive || activeInHierarchy ? Engine.Walk(this, includeInactive) : Enumerable.Empty<GameObject>())
                 .SelectMany(g => g.comps.OfType<T>()).ToArray();
 
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SendMessage(string methodName, object value = null)
         {
@@ -79,7 +78,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);

@@ -80,7 +80,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => Prefs[key] = value;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => Prefs.Remove(key);
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
         internal static void Reload() => prefs = null;
     }

@@ -31,7 +31,7 @@ namespace UnityEngine
         // Best first, ranked 1..n.
         public static void LoadScores(string board, Action<IScore[]> callback) =>
             callback(user.authenticated && boards.TryGetValue(board, out var b)
-                ? b.OrderByDescending(p => p.Value).Select((p, i) => (IScore)new Score(board, p.Value, p.Key, i + 1)).ToArray()
+                ? b.OrderByDescending(p => p.Value).Select((p, i) => (IScore)new Score(p.Value, p.Key, i + 1)).ToArray()
                 : new IScore[0]);
 
         public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
@@ -66,18 +66,15 @@ namespace UnityEngine
 
         class Score : IScore
         {
-            public Score(string board, long value, string userID, int rank)
+            public Score(long value, string userID, int rank)
             {
-                leaderboardID = board;
                 this.value = value;
                 this.userID = userID;
                 this.rank = rank;
             }
-            public string leaderboardID { get; }
             public long value { get; }
             public string userID { get; }
             public int rank { get; }
-            public string formattedValue => value.ToString();
         }
     }
 }
@@ -98,11 +95,9 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
         int rank { get; }
-        string formattedValue { get; }
     }
 }
 
@@ -125,7 +120,6 @@ namespace UnityEngine.SocialPlatforms.Impl
         }
 
         public bool authenticated { get; private set; }
-        public void SetAuthenticated(bool value) => authenticated = value;
 
         // Succeeds while the network is reachable.
         public void Authenticate(Action<bool> callback)
