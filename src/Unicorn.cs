@@ -31,9 +31,10 @@ public class Unicorn
 		{
 			level++;
 		}
-		// The top level keeps the last level's span, so its bar reads full and never divides by zero.
+		// The top level keeps the last level's span and holds its experience at that span's end, so
+		// its bar reads full and never divides by zero.
 		int step = Mathf.Min(level, levels.Length - 1);
-		experienceOnCurrentlevel = data.experience;
+		experienceOnCurrentlevel = Mathf.Min(data.experience, levels[step]);
 		experienceToCurrentLevel = levels[step - 1];
 		experienceToNextLevel = levels[step];
 		experienceLeftNextLevel = Mathf.Max(0, experienceToNextLevel - data.experience);

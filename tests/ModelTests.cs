@@ -20,7 +20,7 @@ public class ModelTests
 		var top = At(500000);
 		Assert.Equal(10, top.level);
 		Assert.Equal(10, At(450000).level);
-		Assert.Equal(top.sliderToNext, top.sliderCurrent - 50000);
+		Assert.Equal((90000, 90000), (top.sliderCurrent, top.sliderToNext));
 		Assert.Equal(0, top.experienceLeftNextLevel);
 	}
 
