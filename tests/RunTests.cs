@@ -90,6 +90,7 @@ public class RunTests
 		var saved = JsonUtility.FromJson<SaveDataBundle>(PlayerPrefs.GetString("save"));
 		Assert.Equal((1500L, 7L, 15000), (saved.bestScore, saved.crystals, saved.sparkle.experience));
 		Assert.Equal("1500", Text("HUD/GameOverScreen/LeaderBoardList/Rows/Row0/Entry/Score"));
+		Assert.Equal("On", Play.Get<Animator>("HUD/GameOverScreen/LeaderBoardList/Status/Wifi").state);
 
 		Play.Click("HUD/GameOverScreen/SpeedUpButton");
 		Assert.False(Play.Find("HUD/GameOverScreen/SpeedUpButton").activeSelf);

@@ -182,6 +182,7 @@ namespace AlveVan.InfiniteRunnerEngine
 		{
 			InputCanvas.SetActive (!state);
 			GameOverScreen.SetActive(state);
+			LeaderBoardList.instance.Show();
 			gameOverParticles.SetActive (true);
 			int newBestScoreInt = (int)(GameManager.Instance.Points * 10f);
 
