@@ -71,9 +71,15 @@ static class Program
 				break;
 			case ("touch", 3):
 			case ("leave", 3):
-				GameObject x = Find(a[1]), y = Find(a[2]);
+				// As in Unity, only objects with a collider touch.
+				Collider2D x = Get<Collider2D>(a[1]), y = Get<Collider2D>(a[2]);
 				if (x != null && y != null)
-					Step(() => { if (a[0] == "touch") Engine.Touch(x, y); else Engine.Leave(x, y); });
+					Step(() => { if (a[0] == "touch") Engine.Touch(x.gameObject, y.gameObject); else Engine.Leave(x.gameObject, y.gameObject); });
+				break;
+			case ("place", 3):
+				var placed = Find(a[1]);
+				if (placed != null)
+					Step(() => { placed.transform.position = new Vector3(value, placed.transform.position.y, placed.transform.position.z); placed.SetActive(true); });
 				break;
 			case ("send", 3):
 				var target = Find(a[1]);

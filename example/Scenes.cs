@@ -48,6 +48,18 @@ public static class Scenes
 		go.AddComponent<Collider2D>().isTrigger = true;
 	}
 
+	/// A level object with its trigger at x: it scrolls at the level's speed and goes back to its
+	/// pool past the bounds, as the level's spawner hands it out.
+	static GameObject Moving<T>(string name, float x) where T : Component
+	{
+		var go = Add<T>(name).gameObject;
+		go.transform.position = new Vector3(x, 0, 0);
+		Trigger(go);
+		go.AddComponent<MovingObject>().Speed = 10;
+		go.AddComponent<OutOfBoundsRecycle>();
+		return go;
+	}
+
 	static void LoginScene()
 	{
 		Add<PainServiceIntegration>("PainServiceIntegration").gameObject.AddComponent<DoNotDestroy>();
@@ -149,7 +161,7 @@ public static class Scenes
 		var slider = Add<Slider>("Slider", Make("Container", Make("SettingsItemRender", group).transform).transform);
 		slider.maxValue = 5;
 		slider.wholeNumbers = true;
-		Add<Text>("ValueText", slider.transform);
+		Add<Text>("ValueText", slider.transform).text = "50%";
 
 		var dialog = Add<DialogManager>("DialogManager", c);
 		dialog.neutralSprite = Sprite.Create(new Vector2(1, 1));
@@ -276,17 +288,16 @@ public static class Scenes
 		Add<InputManager>("InputManager");
 
 		Add<Collider2D>("Ground").gameObject.layer = 8;
-		var obstacle = Add<ObstaclePart>("Obstacle").gameObject;
+		// After the 3 s countdown the pickup, the obstacle and the diamond reach the character in turn.
+		Moving<Magnet>("MagnetPickup", 35).GetComponent<PoolableObject>().LifeTime = 5;
+		var obstacle = Moving<ObstaclePart>("Obstacle", 40);
 		obstacle.tag = "Shark";
-		obstacle.transform.position = new Vector3(5, 0, 0);
-		Trigger(obstacle);
-		obstacle.AddComponent<MovingObject>();
-		obstacle.AddComponent<OutOfBoundsRecycle>().IsObstalce = true;
-		var magnet = Add<Magnet>("MagnetPickup").gameObject;
-		Trigger(magnet);
-		magnet.AddComponent<MovingObject>();
-		var diamond = Add<MovingObject>("Diamond").transform;
+		obstacle.GetComponent<OutOfBoundsRecycle>().IsObstalce = true;
+		var diamond = Moving<Diamond>("Diamond", 45).transform;
 		Trigger(Add<MagnetGuidance>("MagnetGuidance", diamond).gameObject);
+		var rock = Add<OutOfBoundsDestroy>("Rock").transform;
+		rock.position = new Vector3(50, 0, 0);
+		rock.gameObject.AddComponent<MovingObject>().Speed = 10;
 		Trigger(Add<LaserCollider>("Laser").gameObject);
 		var eye = Add<EyeCow>("Eye").gameObject;
 		eye.tag = "Eye";
@@ -303,7 +314,9 @@ public static class Scenes
 		var unityChan = Add<CharacterMotion>("UnityChan");
 		unityChan.gameObject.AddComponent<Animator>();
 		Add<UnityChan.SpringCollider>("SpringCollider", unityChan.transform);
-		Add<Follow>("Camera").target = unityChan.transform;
+		var camera = Add<Follow>("Camera");
+		camera.target = unityChan.transform;
+		camera.offset = new Vector3(0, 1, -10);
 		// AudioChecker mutes the sounds at the start, SoundCheck follows the setting's later changes.
 		var sounds = Add<AudioChecker>("Sounds");
 		sounds.gameObject.AddComponent<SoundCheck>();

@@ -49,7 +49,6 @@ public class ComponentTests
 	{
 		RunTests.Run();
 		var follow = Play.Get<Follow>("Camera");
-		follow.offset = new Vector3(0, 1, -10);
 		Play.Find("UnityChan").transform.position = new Vector3(3, 0, 0);
 		Engine.RunFrame(Play.Frame);
 		Assert.True(follow.transform.position == new Vector3(3, 1, -10));

@@ -101,6 +101,7 @@ public class RuleTests
 		var cat = pc.transform.Find("GunnerCat(Clone)").GetComponent<CatWithPistol>();
 		var hand = cat.rightHand.GetComponent<Animator>();
 		var obstacle = Play.Find("Obstacle");
+		obstacle.GetComponent<MovingObject>().enabled = false;
 		Engine.Touch(cat.gameObject, obstacle);
 		foreach (var (x, state) in new[] { (1f, "Stop"), (10f, "Stop"), (1.01f, "Start"), (9.99f, "Start"), (10f, "Stop") })
 		{

@@ -185,17 +185,15 @@ public class RunTests
 	public void Magnet()
 	{
 		var pc = Run();
-		var diamond = Play.Find("Diamond");
-		diamond.GetComponent<MovingObject>().Speed = 10;
-		diamond.transform.position = new Vector3(1.5f, 0, 0);
+		var diamond = Play.Get<MovingObject>("Diamond");
 		Engine.Touch(Play.Find("Diamond/MagnetGuidance"), pc.gameObject);
-		Play.Wait(0.5f);
-		Assert.Equal(1.5f, diamond.transform.position.x);
+		Play.Wait(0.1f);
+		Assert.Null(diamond.target);
 
 		var pickup = Play.Find("MagnetPickup");
 		Engine.Touch(pickup, pc.gameObject);
 		Assert.False(pickup.activeSelf);
-		Play.Wait(0.5f);
+		Play.Wait(1);
 		Assert.True(pc.transform.Find("Magnet(Clone)").gameObject.activeSelf);
 		Assert.True(Play.Find("HUD/MagnetTime").activeSelf);
 		Assert.True(diamond.transform.position == pc.transform.position);
@@ -205,10 +203,41 @@ public class RunTests
 	}
 
 	[Fact]
+	public void DiamondsBecomeCrystals()
+	{
+		var pc = Run();
+		var diamond = Play.Find("Diamond");
+		Engine.Touch(diamond, Play.Find("Obstacle"));
+		Assert.True(diamond.activeSelf);
+		Engine.Touch(pc.gameObject, diamond);
+		Assert.False(diamond.activeSelf);
+		Assert.Equal("0 000 001", Text("HUD/Diamonds"));
+		diamond.SetActive(true);
+		Engine.RunFrame(Time.fixedDeltaTime);
+		Assert.Equal(1, GameManager.Instance.Diamonds);
+		Engine.Touch(diamond, pc.gameObject);
+		Assert.Equal("0 000 002", Text("HUD/Diamonds"));
+
+		GameManager.Instance.CurrentLives = 1;
+		Engine.Touch(Play.Find("Obstacle"), pc.gameObject);
+		Assert.Equal(2, JsonUtility.FromJson<SaveDataBundle>(PlayerPrefs.GetString("save")).crystals);
+	}
+
+	[Fact]
 	public void MovingAndLeaving()
 	{
 		Run();
+		var rock = Play.Find("Rock");
+		rock.transform.position = new Vector3(-30.9f, 0, 0);
+		Engine.RunFrame(Play.Frame);
+		Assert.True(rock);
+		Play.Wait(0.05f);
+		Assert.False(rock);
+
 		var obstacle = Play.Find("Obstacle");
+		float x = obstacle.transform.position.x;
+		Play.Wait(0.5f);
+		Assert.Equal(x - 5, obstacle.transform.position.x, 0.1f);
 		var moving = obstacle.GetComponent<MovingObject>();
 		moving.randomX = new Vector2(8, 12);
 		moving.slowBySize = true;
@@ -216,30 +245,21 @@ public class RunTests
 		obstacle.SetActive(false);
 		obstacle.SetActive(true);
 		Assert.InRange(moving.Speed, 4, 6);
+		x = obstacle.transform.position.x;
 		Play.Wait(1);
-		Assert.Equal(5 - moving.Speed, obstacle.transform.position.x, 0.1f);
-
-		obstacle.transform.position = new Vector3(-30.5f, 0, 0);
-		Play.Wait(0.5f);
+		Assert.Equal(x - moving.Speed, obstacle.transform.position.x, 0.1f);
+		Play.Wait(6);
 		Assert.False(obstacle.activeSelf);
+		Assert.InRange(obstacle.transform.position.x, -31.3f, -31);
 		Assert.Equal(1, QAchieve.Instance.obstaclesOnSingleLife);
 
-		obstacle.GetComponent<PoolableObject>().LifeTime = 1;
-		obstacle.transform.position = new Vector3(5, 0, 0);
-		obstacle.SetActive(true);
-		Play.Wait(0.9f);
-		Assert.True(obstacle.activeSelf);
+		var pickup = Play.Find("MagnetPickup");
+		pickup.transform.position = new Vector3(30, 0, 0);
+		pickup.SetActive(true);
+		Play.Wait(4.9f);
+		Assert.True(pickup.activeSelf);
 		Play.Wait(0.2f);
-		Assert.False(obstacle.activeSelf);
-
-		var rock = new GameObject("Rock");
-		rock.AddComponent<OutOfBoundsDestroy>();
-		rock.transform.position = new Vector3(-30.5f, 0, 0);
-		Play.Wait(0.1f);
-		Assert.True(rock);
-		rock.transform.position = new Vector3(-31.5f, 0, 0);
-		Play.Wait(0.1f);
-		Assert.False(rock);
+		Assert.False(pickup.activeSelf);
 	}
 
 	[Fact]
@@ -274,6 +294,7 @@ public class RunTests
 		var cat = pc.transform.Find("GunnerCat(Clone)").GetComponent<CatWithPistol>();
 		var hand = cat.rightHand.GetComponent<Animator>();
 		var obstacle = Play.Find("Obstacle");
+		obstacle.GetComponent<MovingObject>().enabled = false;
 		obstacle.transform.position = new Vector3(12, 0, 0);
 		Engine.Touch(cat.gameObject, obstacle);
 		Play.Wait(0.2f);

@@ -206,6 +206,8 @@ namespace UnityEngine
 
         static void Sleep(GameObject g)
         {
+            // A deactivated collider's contacts end, so none goes on when it is back in play.
+            contacts.RemoveAll(c => c.a == g || c.b == g);
             foreach (var c in g.comps.ToArray()) Down(c, true);
             foreach (var t in g.transform.children.ToArray()) if (t.go.active) Sleep(t.go);
         }

@@ -1,0 +1,15 @@
+namespace AlveVan.InfiniteRunnerEngine
+{
+    using UnityEngine;
+
+    public class Diamond : Collectable
+    {
+        protected override void ReactOnPlayers()
+        {
+            GameManager.Instance.Diamonds++;
+            GUIManager.Instance.RefreshDiamonds();
+            soundManager.PlayPickup();
+            gameObject.SetActive(false);
+        }
+    }
+}
