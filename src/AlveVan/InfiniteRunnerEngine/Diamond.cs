@@ -1,7 +1,5 @@
 namespace AlveVan.InfiniteRunnerEngine
 {
-    using UnityEngine;
-
     public class Diamond : Collectable
     {
         protected override void ReactOnPlayers()
