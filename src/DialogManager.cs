@@ -33,19 +33,19 @@ public class DialogManager : BaseManager {
             backHolo = transform.GetChild(0).Find("BackHolo").GetComponentInChildren<Image>();
             headerShine= transform.GetChild(0).Find("CanvasFrontShine/HeaderShine").GetComponentInChildren<Image>();
          yes.onClick.AddListener(() => {
+                transform.GetChild(0).gameObject.SetActive(false);
                 if (_yesAction != null)
                 {
                  _yesAction();
                 }
-                transform.GetChild(0).gameObject.SetActive(false);
             });
             // No and close share one handler, so dismissing the dialog counts as declining.
             UnityEngine.Events.UnityAction act = () => {
+                transform.GetChild(0).gameObject.SetActive(false);
                 if (_noAction != null)
                 {
                  _noAction ();
                 }
-                transform.GetChild(0).gameObject.SetActive(false);
             };
             no.onClick.AddListener(act);
             close.onClick.AddListener(act);

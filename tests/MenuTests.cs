@@ -213,6 +213,11 @@ public class MenuTests
 		Play.Click(panel + "Close");
 		Assert.Equal((1, 2), (yes, no));
 		Assert.False(Menu.Shown(panel));
+
+		dialog.CreateMessage("Sure?", () => dialog.CreateMessage("Done", null, null), null);
+		Play.Click(panel + "Yes");
+		Assert.True(Menu.Shown(panel));
+		Assert.Equal("Done", Menu.Text(panel + "Message"));
 	}
 
 	[Fact]
