@@ -62,9 +62,9 @@ static class Program
 				break;
 			case ("key", 2):
 				Input.SetButton(a[1], true);
-				Engine.RunFrame(Time.fixedDeltaTime);
+				Engine.RunFrame(Frame);
 				Input.SetButton(a[1], false);
-				Engine.RunFrame(Time.fixedDeltaTime);
+				Engine.RunFrame(Frame);
 				break;
 			case ("axis", 3):
 				Step(() => Input.SetAxis(a[1], value));

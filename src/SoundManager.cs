@@ -39,8 +39,8 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bare instance PlayableCharacter makes without a SoundManager object has no sources and
-	/// plays nothing.
+	/// The one PlayableCharacter or a Collectable adds when the scene has no SoundManager object has
+	/// no sources and plays nothing.
 	/// </summary>
 	void Play(AudioClip clip)
 	{

@@ -47,6 +47,7 @@ public class RuleTests
 		pc.gunEnds = -1;
 		Assert.Equal(0, pc.gunEnds);
 		Assert.Equal("GunReset", animator.state);
+		Assert.True(animator.GetBool("GunReset"));
 		Play.Wait(0.5f);
 		Assert.True(gun.gameObject.activeSelf);
 

@@ -27,13 +27,13 @@ public class RunTests
 		return Play.Get<PlayableCharacter>("Character(Clone)");
 	}
 
-	/// A key pressed for one fixed step, then released.
+	/// A key pressed for one frame, then released.
 	internal static void Key(string name)
 	{
 		Input.SetButton(name, true);
-		Engine.RunFrame(Time.fixedDeltaTime);
+		Engine.RunFrame(Play.Frame);
 		Input.SetButton(name, false);
-		Engine.RunFrame(Time.fixedDeltaTime);
+		Engine.RunFrame(Play.Frame);
 	}
 
 	static string Text(string path) => Play.Get<Text>(path).text;
@@ -109,7 +109,9 @@ public class RunTests
 		Key("Pause");
 		Assert.Equal(Status.Paused, GameManager.Instance.Status);
 		Assert.True(Play.Find("HUD/PauseScreen").activeSelf);
-		Play.Click("HUD/PauseScreen/ResumeButton");
+		Key("Pause");
+		Assert.Equal(Status.GameInProgress, GameManager.Instance.Status);
+		Assert.False(Play.Find("HUD/PauseScreen").activeSelf);
 
 		Engine.Touch(Play.Find("Obstacle"), pc.gameObject);
 		Assert.Equal(Status.LifeLost, GameManager.Instance.Status);

@@ -38,8 +38,8 @@ namespace UnityEngine
         public string state;
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
 
-        public void SetTrigger(string name) => state = name;
-        public void ResetTrigger(string name) { }
+        public void SetTrigger(string name) { state = name; values[name] = 1; }
+        public void ResetTrigger(string name) => values[name] = 0;
         public void Play(string stateName) => state = stateName;
         public void Play(int stateNameHash) => state = stateNameHash.ToString();
         public void SetBool(string name, bool value) => values[name] = value ? 1 : 0;

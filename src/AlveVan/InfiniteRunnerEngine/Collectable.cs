@@ -12,11 +12,11 @@ namespace AlveVan.InfiniteRunnerEngine
 
 		protected virtual void Awake()
 		{
-			// Found as PlayableCharacter finds it, with a bare fallback when there is none.
+			// Found as PlayableCharacter finds it, with a fallback object when there is none.
 			GameObject sm = GameObject.Find("SoundManager");
 			if (sm == null)
 			{
-				soundManager = new SoundManager();
+				soundManager = new GameObject("SoundManager").AddComponent<SoundManager>();
 			}
 			else
 			{

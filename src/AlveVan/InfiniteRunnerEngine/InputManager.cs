@@ -30,9 +30,9 @@ namespace AlveVan.InfiniteRunnerEngine
 		}
 
 		/// <summary>
-		/// On FixedUpdate, we handle our keyboard events
+		/// On Update, we handle our keyboard events
 		/// </summary>
-		private void FixedUpdate()
+		private void Update()
 		{
 			HandleKeyboard ();
 		}

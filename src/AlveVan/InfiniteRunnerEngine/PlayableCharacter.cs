@@ -165,10 +165,9 @@ namespace AlveVan.InfiniteRunnerEngine
                         activeGun[2].gameObject.SetActive(false);
                     }
 
-                    // This runs before _activeGunAnimator is reassigned, so showGun plays on the
-                    // animator of the previously selected gun.
-                    showGun = true;
+                    // The animator is taken for the new gun first, so showGun plays on it.
                     _activeGunAnimator = activeGun[_gunIndex].GetComponent<Animator>();
+                    showGun = true;
 
                 }
             }
@@ -187,7 +186,7 @@ namespace AlveVan.InfiniteRunnerEngine
 		private float _gunEnds;
         public float gunEndsMax;
         /// <summary>
-        /// A value of -1 shows the gun, sets the timer to 0 and pulses the "GunReset" trigger. Any
+        /// A value of -1 shows the gun, sets the timer to 0 and sets the "GunReset" trigger. Any
         /// other nonzero value shows the gun, and 0 hides it.
         /// </summary>
         public float gunEnds
@@ -203,8 +202,8 @@ namespace AlveVan.InfiniteRunnerEngine
                 {
                     showGun = true;
                     _gunEnds = 0;
-                    _activeGunAnimator.SetTrigger("GunReset");
                     _activeGunAnimator.ResetTrigger("GunReset");
+                    _activeGunAnimator.SetTrigger("GunReset");
                 }
 				else if (value != 0)
                 {
@@ -373,12 +372,12 @@ namespace AlveVan.InfiniteRunnerEngine
 
             if (soundManager == null)
             {
-                // The sound manager is found by object name. A fallback instance is created so
+                // The sound manager is found by object name. A fallback object is created so
                 // that PlayShieldHit and PlayCharacterDestroy always have a target.
                 GameObject sm = GameObject.Find("SoundManager");
                 if (sm == null)
                 {
-                    soundManager = new SoundManager();
+                    soundManager = new GameObject("SoundManager").AddComponent<SoundManager>();
                 }
                 else
                 {
