@@ -58,7 +58,7 @@ public class CharScreen : BaseManager {
                             });
                             // The analytics event fires right after Save is requested, without
                             // waiting for it to complete.
-                            var char_name = SaveDataBundle.GetCurrentCharacyterName(model.data.index);
+                            var char_name = SaveDataBundle.GetCurrentCharacterName(model.data.index);
                             Analytics.CustomEvent("Bought character for crystal",new Dictionary<string,object>{{"unicorn",char_name }});
 
                         }
@@ -326,7 +326,7 @@ public class CharScreen : BaseManager {
 
                 var name = info.Find("Name");
                 var nameText = name.GetComponentInChildren<Text>();
-                nameText.text = SaveDataBundle.GetCurrentCharacyterName(model.data.index);
+                nameText.text = SaveDataBundle.GetCurrentCharacterName(model.data.index);
 
                 var value = info.Find("Slider").Find("ValueText");
                 var text = value.GetComponentInChildren<Text>();
@@ -367,7 +367,7 @@ public class CharScreen : BaseManager {
                 else
                 {
                     showPortraits = true;
-                availability = PainServiceIntegration.instance.CurrentCloudSave.validateAwailability(model.data.index);
+                availability = PainServiceIntegration.instance.CurrentCloudSave.validateAvailability(model.data.index);
 
                  ShowInfo(false);
                 // Keeps the portrait invisible until the coroutine starts cycling through sprites.
@@ -383,7 +383,7 @@ public class CharScreen : BaseManager {
                     {  
                         // Owning this character's product or "char_all" turns a locked character
                         // into a normal info view.
-                        if (StoreScreen.instance.validePurchase(availability.charStoreId) || StoreScreen.instance.validePurchase("char_all"))
+                        if (StoreScreen.instance.validatePurchase(availability.charStoreId) || StoreScreen.instance.validatePurchase("char_all"))
                         {
                             ShowInfo(true);
                             buy.gameObject.SetActive(false);
@@ -431,7 +431,7 @@ public class CharScreen : BaseManager {
             }
             portraitRenderer.color = Color.white;
             portraitRenderer.sprite = portraits[model.data.index];
-            nameBuyText.text = SaveDataBundle.GetCurrentCharacyterName(model.data.index);
+            nameBuyText.text = SaveDataBundle.GetCurrentCharacterName(model.data.index);
 
             if (unlocksInGame)
             {
@@ -461,7 +461,7 @@ public class CharScreen : BaseManager {
                     {
                         experience = GuiManager.instance.unics[_index].experience
                     });
-                    infoBuyCrystals.text = "Currently the most experienced unicorn is <color=yellow>" + SaveDataBundle.GetCurrentCharacyterName(_index) + "</color> at level " + tempUnicorn.level;
+                    infoBuyCrystals.text = "Currently the most experienced unicorn is <color=yellow>" + SaveDataBundle.GetCurrentCharacterName(_index) + "</color> at level " + tempUnicorn.level;
                 }
                 infoBuyText.text = "<color=yellow>" + nameBuyText.text + "</color> can be unlocked by " + condition;
 

@@ -9,7 +9,7 @@ public class GuiManager : BaseManager
 	public UnicornData[] unics;
 	Transform[] charSelBtns;
 	string btnName;
-	Animator selecBtnANimator;
+	Animator selectBtnAnimator;
 	Animator screenAnimator;
 
 	/// <summary>
@@ -84,11 +84,11 @@ public class GuiManager : BaseManager
 	/// </summary>
 	string getUnicState(UnicornData unicData)
 	{
-		Availability avlbl = PainServiceIntegration.instance.CurrentCloudSave.validateAwailability (unicData.index);
+		Availability avlbl = PainServiceIntegration.instance.CurrentCloudSave.validateAvailability (unicData.index);
 
 		if (StoreScreen.instance.StoreReady)
 		{
-			if (StoreScreen.instance.validePurchase (avlbl.charStoreId) || StoreScreen.instance.validePurchase ("char_all") )
+			if (StoreScreen.instance.validatePurchase (avlbl.charStoreId) || StoreScreen.instance.validatePurchase ("char_all") )
 				return "Unlock";
 		}
 
@@ -97,7 +97,7 @@ public class GuiManager : BaseManager
 			return "Unlock";
 		}
 
-		if (PainServiceIntegration.instance.CurrentCloudSave.validateAwailabilityByCrystal(unicData.index))
+		if (PainServiceIntegration.instance.CurrentCloudSave.validateAvailabilityByCrystal(unicData.index))
 		{
 			return "Unlockable";
 		} else {
@@ -107,8 +107,8 @@ public class GuiManager : BaseManager
 
 	void _handleSelectButtonsTriggers(UnicornData unicData, Transform btn)
 	{
-		selecBtnANimator = btn.GetComponent<Animator> ();
-		selecBtnANimator.SetTrigger(getUnicState(unicData));
+		selectBtnAnimator = btn.GetComponent<Animator> ();
+		selectBtnAnimator.SetTrigger(getUnicState(unicData));
 	}
 
 	void HandleMainButtons()
@@ -153,7 +153,7 @@ public class GuiManager : BaseManager
 				// made after the menu was built.
 				CharScreen.instance.Show(unicData, getUnicState(unicData));
 
-				selecBtnANimator = btn.GetComponent<Animator> ();
+				selectBtnAnimator = btn.GetComponent<Animator> ();
 
 			});
 		};

@@ -6,7 +6,7 @@ public class MainMenuStore : MonoBehaviour {
 
 	private void Awake () {
 		button = gameObject.GetComponentInChildren<Button> ();
-		this.button.onClick.AddListener (this.ButtonCLickStore);
+		this.button.onClick.AddListener (this.ButtonClickStore);
 	}
 
 	private void Start () {
@@ -14,7 +14,7 @@ public class MainMenuStore : MonoBehaviour {
 		this.transform.GetChild (0).gameObject.SetActive (StoreScreen.instance.StoreReady);
 	}
 
-	private void ButtonCLickStore() {
+	private void ButtonClickStore() {
 		try
 		{
 			if (this.CheckAllow()) {

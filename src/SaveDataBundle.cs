@@ -40,7 +40,7 @@ public class SaveDataBundle
 		return GetAllChars()[i];
 	}
 
-	public Availability validateAwailability(int i)
+	public Availability validateAvailability(int i)
 	{
 		Availability availability = Availability.ForCharacter(i);
 		switch (availability.conditionType)
@@ -68,12 +68,12 @@ public class SaveDataBundle
 		return availability;
 	}
 
-	public bool validateAwailabilityByCrystal(int i)
+	public bool validateAvailabilityByCrystal(int i)
 	{
 		return Availability.ForCharacter(i).conditionType == ConditionType.BuyForCrystals;
 	}
 
-	public static string GetCurrentCharacyterName(int i)
+	public static string GetCurrentCharacterName(int i)
 	{
 		return names[i];
 	}

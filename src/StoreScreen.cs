@@ -39,7 +39,7 @@ public class StoreScreen : BaseManager {
             return Billing.Store.GetPrice(id);
         }
 
-        public bool validePurchase(string id)
+        public bool validatePurchase(string id)
         {
             return Billing.Store.HasPurchase(id);
         }

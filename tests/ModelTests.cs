@@ -31,25 +31,25 @@ public class ModelTests
 		Assert.Equal((0L, 0L, true, true, true, false, 1f), (save.crystals, save.bestScore, save.isMusicOn, save.isSoundOn, save.isBloodOn, save.isFpsOn, save.renderScale));
 		Assert.Equal(new[] { true, false, false, false, false, false, false, false, false, false }, save.GetAllChars().Select(c => c.bDevilUnlocked));
 		Assert.Equal(Enumerable.Range(0, 10), save.GetAllChars().Select(c => c.index));
-		Assert.Equal(Enumerable.Range(0, 10).Select(i => i == 0), Enumerable.Range(0, 10).Select(i => save.validateAwailability(i).isAvailable));
+		Assert.Equal(Enumerable.Range(0, 10).Select(i => i == 0), Enumerable.Range(0, 10).Select(i => save.validateAvailability(i).isAvailable));
 
 		save.bestScore = 1999;
-		Assert.False(save.validateAwailability(1).isAvailable);
+		Assert.False(save.validateAvailability(1).isAvailable);
 		save.bestScore = 2000;
-		Assert.True(save.validateAwailability(1).isAvailable);
+		Assert.True(save.validateAvailability(1).isAvailable);
 
 		save.stardust.experience = 30000;
-		Assert.False(save.validateAwailability(2).isAvailable);
+		Assert.False(save.validateAvailability(2).isAvailable);
 		save.rainbow.experience = 29999;
-		Assert.False(save.validateAwailability(2).isAvailable);
+		Assert.False(save.validateAvailability(2).isAvailable);
 		save.rainbow.experience = 30000;
-		Assert.True(save.validateAwailability(2).isAvailable);
+		Assert.True(save.validateAvailability(2).isAvailable);
 
-		Assert.Equal(ConditionType.BuyForCrystals, save.validateAwailability(5).conditionType);
-		Assert.True(save.validateAwailabilityByCrystal(5));
-		Assert.False(save.validateAwailabilityByCrystal(1));
+		Assert.Equal(ConditionType.BuyForCrystals, save.validateAvailability(5).conditionType);
+		Assert.True(save.validateAvailabilityByCrystal(5));
+		Assert.False(save.validateAvailabilityByCrystal(1));
 		save.frost.bDevilUnlocked = true;
-		Assert.True(save.validateAwailability(5).isAvailable);
+		Assert.True(save.validateAvailability(5).isAvailable);
 	}
 
 	[Fact]

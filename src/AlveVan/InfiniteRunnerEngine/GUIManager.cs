@@ -191,7 +191,7 @@ namespace AlveVan.InfiniteRunnerEngine
 			Slider gameoverUnicornExpSlider = GameOverScreen.transform.GetChild (1).Find ("Info").Find ("Slider").GetComponentInChildren<Slider> ();
 			Text gameoverUnicornExpSliderText = GameOverScreen.transform.GetChild (1).Find ("Info").Find ("Slider").Find ("ValueText").GetComponentInChildren<Text> ();
 			Text gameoverUnicornName = GameOverScreen.transform.GetChild (1).Find ("Info").Find ("Name").GetComponentInChildren<Text> ();
-			gameoverUnicornName.text = SaveDataBundle.GetCurrentCharacyterName (LevelManager.Instance.currentChar.data.index);
+			gameoverUnicornName.text = SaveDataBundle.GetCurrentCharacterName (LevelManager.Instance.currentChar.data.index);
 
 			int expMultiBonus = 0;
 			{
@@ -272,7 +272,7 @@ namespace AlveVan.InfiniteRunnerEngine
 			}
 
 			// custom analytics
-			string analConstName = SaveDataBundle.GetCurrentCharacyterName (LevelManager.Instance.currentChar.data.index);
+			string analConstName = SaveDataBundle.GetCurrentCharacterName (LevelManager.Instance.currentChar.data.index);
 			string analEventName = "Game over";
 			Dictionary<string, object> analEventValue = new Dictionary<string, object>
 			{
