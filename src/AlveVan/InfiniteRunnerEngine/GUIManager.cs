@@ -132,7 +132,7 @@ namespace AlveVan.InfiniteRunnerEngine
 			RefreshDiamonds();
 			InitializeLives();
 			// The saved character index must be a valid index into Portraits.
-			Portrait.sprite = Portraits [(int)PainServiceIntegration.instance.CurrentCloudSave.lastSlectedCharIndex];
+			Portrait.sprite = Portraits [PainServiceIntegration.instance.CurrentCloudSave.lastSlectedCharIndex];
 			CountdownText.enabled = false;
 		}
 
@@ -178,13 +178,13 @@ namespace AlveVan.InfiniteRunnerEngine
 		/// <summary>
 		/// Displays (or hides) the game over screen.
 		/// </summary>
-		public virtual void SetGameOverScreen(bool state, bool rewardedAdd)
+		public virtual void SetGameOverScreen(bool state, bool rewardedAd)
 		{
 			InputCanvas.SetActive (!state);
 			GameOverScreen.SetActive(state);
 			LeaderBoardList.instance.Show();
 			gameOverParticles.SetActive (true);
-			int newBestScoreInt = (int)(GameManager.Instance.Points * 10f);
+			int scoreExp = (int)(GameManager.Instance.Points * 10f);
 
 			// These lookups depend on the game over screen's hierarchy: its second child must hold
 			// Info/Slider/ValueText and Info/Name.
@@ -203,26 +203,25 @@ namespace AlveVan.InfiniteRunnerEngine
 					}
 				}
 			}
-			int expForAdd = 1;
-			if(rewardedAdd)
+			int expForAd = 1;
+			if(rewardedAd)
 			{
-				expForAdd = 2;
+				expForAd = 2;
 			}
-			expMultiBonus *= expForAdd;
+			expMultiBonus *= expForAd;
 
 			// Experience gained is the run's score times 10 times the multiplier, e.g. 1234 points
 			// with two unlocked entries and an ad gives 12340 * 4 = 49360. If no entry in unics
 			// has bDevilUnlocked set, the multiplier and so the experience gained are zero.
-			int rawExpForCurrentPlay = newBestScoreInt * expMultiBonus;
+			int rawExpForCurrentPlay = scoreExp * expMultiBonus;
 
 			waitMult = 1f;
 			{
 				// The animation is started with the character's experience from before this run's
 				// gain is added below, so it can replay the climb from the old value.
-				IEnumerator showEXP = ShowExp (0.02f, 50, newBestScoreInt, gameoverUnicornExpSlider, 
-					gameoverUnicornExpSliderText, expMultiBonus, rawExpForCurrentPlay, LevelManager.Instance.currentChar.data.experience,  expForAdd, GameManager.Instance.Diamonds
-					);
-				StartCoroutine (showEXP);
+				StartCoroutine (ShowExp (0.02f, 50, scoreExp, gameoverUnicornExpSlider, 
+					gameoverUnicornExpSliderText, expMultiBonus, rawExpForCurrentPlay, LevelManager.Instance.currentChar.data.experience,  expForAd, GameManager.Instance.Diamonds
+					));
 			}
 			float totalBonus = 0;
 			{
@@ -241,9 +240,9 @@ namespace AlveVan.InfiniteRunnerEngine
 			Int64 bestScoreTotal = bestScoreGain + bestScoreStart;
 			// The stored best is read before it is overwritten below, so the check at the
 			// leaderboard step still compares against the previous best.
-			Int64 bestScoreTotal_P = PainServiceIntegration.instance.CurrentCloudSave.bestScore;
+			Int64 previousBestScore = PainServiceIntegration.instance.CurrentCloudSave.bestScore;
 			// Crystals are doubled by the rewarded ad, just like the experience multiplier.
-			Int64 diamonds = GameManager.Instance.Diamonds * expForAdd;
+			Int64 diamonds = GameManager.Instance.Diamonds * expForAd;
 			if (PainServiceIntegration.instance.CurrentCloudSave.bestScore < bestScoreTotal)
 			{
 				PainServiceIntegration.instance.CurrentCloudSave.bestScore = bestScoreTotal;
@@ -257,13 +256,13 @@ namespace AlveVan.InfiniteRunnerEngine
 
 
 
-			if (bestScoreTotal_P < bestScoreTotal)
+			if (previousBestScore < bestScoreTotal)
 			{
 				// The leaderboard is refreshed only once the report succeeds; without a new best
 				// it is refreshed straight away.
-				PainServiceIntegration.instance.ReportScore (bestScoreTotal, (bool scoreReportSucces) => 
+				PainServiceIntegration.instance.ReportScore (bestScoreTotal, (bool scoreReportSuccess) => 
 					{ 
-						if (scoreReportSucces) LeaderBoardList.instance.PopulateLeaderBoard (); 
+						if (scoreReportSuccess) LeaderBoardList.instance.PopulateLeaderBoard (); 
 					});
 			}
 			else
@@ -272,16 +271,12 @@ namespace AlveVan.InfiniteRunnerEngine
 			}
 
 			// custom analytics
-			string analConstName = SaveDataBundle.GetCurrentCharacterName (LevelManager.Instance.currentChar.data.index);
-			string analEventName = "Game over";
-			Dictionary<string, object> analEventValue = new Dictionary<string, object>
+			Analytics.CustomEvent("Game over", new Dictionary<string, object>
 			{
-				{"unicorn", analConstName},
+				{"unicorn", SaveDataBundle.GetCurrentCharacterName (LevelManager.Instance.currentChar.data.index)},
 				{"score", bestScoreTotal},
 				{"diamonds", diamonds},
-			};
-
-			Analytics.CustomEvent(analEventName, analEventValue);
+			});
 
 		}
 
@@ -296,7 +291,7 @@ namespace AlveVan.InfiniteRunnerEngine
 			speedUpButton.gameObject.SetActive (false);
 		}
 
-		private IEnumerator ShowExp(float waitTime, float increments, int exp, Slider slider, Text sliderText, int expMulti, int bonusExp, int initExp, int expForAdd, long diamonds)
+		private IEnumerator ShowExp(float waitTime, float increments, int exp, Slider slider, Text sliderText, int expMulti, int bonusExp, int initExp, int expForAd, long diamonds)
 		{
 			yield return new WaitForSeconds(0.3f * waitMult);
 			Unicorn unicStart = new Unicorn (new UnicornData{experience = initExp});
@@ -310,8 +305,8 @@ namespace AlveVan.InfiniteRunnerEngine
 			Text scoreValue = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("Score").Find("Value").GetComponent<Text>();
 			Text scoreMult = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("Score").Find("Mult").GetComponent<Text>();
 			Text crystalValue = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("Crystals").Find("Value").GetComponent<Text>();
-			Text crystaleMult = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("Crystals").Find("Mult").GetComponent<Text>();
-			crystaleMult.text = string.Empty;
+			Text crystalMult = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("Crystals").Find("Mult").GetComponent<Text>();
+			crystalMult.text = string.Empty;
 			Text resultScoreValue = GameOverScreen.transform.GetChild (1).Find ("Stats").Find ("ResultScore").Find("Value").GetComponent<Text>();
 
 			crystalValue.text = diamonds.ToString();
@@ -349,12 +344,12 @@ namespace AlveVan.InfiniteRunnerEngine
 			// score bonus and the loop above never set it.
 			bonusPoints = (Int64)(points * bonus);
 			resultPoints = bonusPoints + points;
-			if(expForAdd > 1)
+			if(expForAd > 1)
 			{
-				crystaleMult.text = "AD BONUS";
+				crystalMult.text = "AD BONUS";
 				yield return new WaitForSeconds(textWait * 6 * waitMult);
 
-				crystaleMult.text = "X" + expForAdd;
+				crystalMult.text = "X" + expForAd;
 				yield return new WaitForSeconds(textWait * waitMult);
 			}
 			yield return new WaitForSeconds(textWait * waitMult);
@@ -378,7 +373,7 @@ namespace AlveVan.InfiniteRunnerEngine
 						yield return new WaitForSeconds(textWait * 3 * waitMult);
 					}
 				}
-				if(expForAdd > 1)
+				if(expForAd > 1)
 				{
 					expMult.text = "AD BONUS";
 					yield return new WaitForSeconds(textWait * 6 * waitMult);
@@ -389,7 +384,7 @@ namespace AlveVan.InfiniteRunnerEngine
 				MultPortrait.enabled = false;
 			}
 
-			if(expMulti > 1 || expForAdd > 1)
+			if(expMulti > 1 || expForAd > 1)
 			{
 				yield return new WaitForSeconds(textWait * waitMult);
 			}
@@ -440,7 +435,7 @@ namespace AlveVan.InfiniteRunnerEngine
 					{
 						unicLevel = unic.level;
 						yield return new WaitForSeconds(textWait * waitMult);
-						float waint = 1;
+						float statWait = 1;
 						// Gains are measured against the stats at the start of the animation, so
 						// each level up shows the total gain since the run ended, not the gain for
 						// that one level.
@@ -448,37 +443,37 @@ namespace AlveVan.InfiniteRunnerEngine
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[0], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
 						repeats = unic.stats.shieldCharges - unicStart.stats.shieldCharges;
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[1], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
 						repeats = (int)unic.stats.magnetRadius - (int)unicStart.stats.magnetRadius;
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[2], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
 						repeats = unic.stats.magnetDuration - unicStart.stats.magnetDuration;
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[3], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
 						repeats = unic.stats.gunDuration - unicStart.stats.gunDuration;
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[4], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
-						repeats = (int)unic.stats.scoreBonus - (int)unicStart.stats.scoreBonus;
+						repeats = unic.stats.scoreBonus - unicStart.stats.scoreBonus;
 						if(repeats > 0)
 						{
 							ShowUnicornStatsChanges(StatIcons[5], repeats.ToString());
-							yield return new WaitForSeconds(waint * waitMult);
+							yield return new WaitForSeconds(statWait * waitMult);
 						}
 					}
 					bonusExp -= expOnThisLevel;
