@@ -107,17 +107,17 @@ public class CatGunner : MonoBehaviour
 		//do nothing here, just to call after this
 	}
 
-	private float distX;
+	private float distance;
 
 	protected void HandleUpdate ()
 	{
 		HandleAim (rightShoulder, rightHand, initialRight, handAimingRight, handAimingLeft);
 		HandleAimHead (neck, head, initialUp, headLookingRight, parentLocalScale, headUp);
 		if (target != null) {
-			distX = Vector3.Distance (target.position, this.transform.position);
+			distance = Vector3.Distance (target.position, this.transform.position);
 			// Both bounds are exclusive: with range (1, 10), a distance of exactly 10 is out of
 			// range.
-			isInRange = distX > range.x && distX < range.y;
+			isInRange = distance > range.x && distance < range.y;
 		}
 	}
 

@@ -69,9 +69,6 @@ public class CharScreen : BaseManager {
                             // button hidden.
                             if(StoreScreen.instance.StoreReady)
                             {
-                                var crystalColor = "red";
-                                if (availability.condition <= PainServiceIntegration.instance.CurrentCloudSave.crystals)
-                                    crystalColor = "#13FF00FF";
                                 string additional_info = StoreScreen.instance.getProductPrice(availability.charStoreId);
                                 // An empty price string leaves the " for <price>" part out of the
                                 // question.
@@ -278,7 +275,7 @@ public class CharScreen : BaseManager {
                         break;
                     case 1:
                         PerkMagnetDuration.SetActive(true);
-                        PerkLiveIncrease.SetActive((true));
+                        PerkLiveIncrease.SetActive(true);
                         break;
                     case 2:
                         PerkGun.SetActive(true);

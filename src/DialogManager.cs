@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Assets.scripts;
-using UnityEngine.Events;
 
 public class DialogManager : BaseManager {
 

@@ -107,9 +107,7 @@ public class SettingsScreen : BaseManager
 
 		// This reverses the slider mapping: a scale of 0.8 gives 8, minus 5 gives slider 3.
 		float renderScale = PainServiceIntegration.instance.CurrentCloudSave.renderScale * 10;
-		float renderScale2 = renderScale - 5;
-		int renderScale3 = (int)renderScale2;
-		renderSlider.value = renderScale3; 
+		renderSlider.value = (int)(renderScale - 5);
 
 		SettingsManager.instance.allowSave = true;
 	}

@@ -11,7 +11,7 @@ namespace AlveVan.InfiniteRunnerEngine
         {
             // Computed once in Awake, so a distance changed later has no effect. Default 5 gives
             // -31.
-            _destroyLimit = -((float) 16 + 10) - DestroyDistanceBehindBounds;
+            _destroyLimit = -(16 + 10) - DestroyDistanceBehindBounds;
         }
 
         protected virtual void FixedUpdate()

@@ -13,7 +13,7 @@ namespace AlveVan.InfiniteRunnerEngine
         protected void Awake()
         {
             // Same limit as OutOfBoundsDestroy: -(16 + 10) - 5 = -31 with the default distance.
-            _destroyLimit = -((float) 16 + 10) - DestroyDistanceBehindBounds;
+            _destroyLimit = -(16 + 10) - DestroyDistanceBehindBounds;
             _poolableObject = GetComponent<PoolableObject>();
         }
 
