@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 21–26: the small components on the host's "main" scene.
+/// The small components on the host's "main" scene.
 /// </summary>
 public class ComponentTests
 {

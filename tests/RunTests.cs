@@ -6,7 +6,7 @@ using Xunit;
 using Status = AlveVan.InfiniteRunnerEngine.GameManager.GameStatus;
 
 /// <summary>
-/// Jobs 13–20: the run on the host's "main" scene, reached from the menu.
+/// The run on the host's "main" scene, reached from the menu.
 /// </summary>
 public class RunTests
 {
